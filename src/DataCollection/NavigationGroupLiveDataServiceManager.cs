@@ -1,7 +1,9 @@
 using Reliable.BusinessDomains.NavigationGroups.RenderingService;
 using Reliable.Communications.WCF.Contracts;
+using Reliable.Communications.WCF.Proxies.NavigationGroups;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.ServiceModel;
 using System.Threading.Tasks;
 
 namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
@@ -10,7 +12,8 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
     /// Holds one live-data manager per navigation group id. Calls for a group that has no manager
     /// yet do nothing and return an empty result or null.
     /// </summary>
-    public class NavigationGroupLiveDataServiceManager
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
+    public class NavigationGroupLiveDataServiceManager : INavigationGroupsLiveData
     {
         private readonly INavigationGroupLiveDataManagerFactory managerProvider;
         private readonly ConcurrentDictionary<int, INavigationGroupManager> navGroups = new ConcurrentDictionary<int, INavigationGroupManager>();
@@ -139,6 +142,27 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
             }
 
             return existingPendingPoints;
+        }
+
+        IDictionary<int, IList<PRPointDataContract>> INavigationGroupsLiveData.GetPointsForRendererByRange(int groupId,
+            RendererType rendererIdentity, System.DateTime rangeStart)
+        {
+            return GetPointsForRendererByRange(groupId, rendererIdentity, rangeStart).GetAwaiter().GetResult();
+        }
+
+        void INavigationGroupsLiveData.RebuildLiveDataRegistration(int groupId)
+        {
+            RebuildLiveDataRegistration(groupId).GetAwaiter().GetResult();
+        }
+
+        void INavigationGroupsLiveData.Refresh(int navGroupId)
+        {
+            Refresh(navGroupId).GetAwaiter().GetResult();
+        }
+
+        void INavigationGroupsLiveData.RefreshSystem(int systemId)
+        {
+            RefreshSystem(systemId).GetAwaiter().GetResult();
         }
     }
 }
