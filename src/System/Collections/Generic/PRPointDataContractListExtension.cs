@@ -14,8 +14,7 @@ namespace System.Collections.Generic
 		public static List<PRPointDataContract> GetRange(this List<PRPointDataContract> points, DateTime rangeStart)
 		{
 			// Adding one tick makes the range exclusive: a point updated exactly at rangeStart is
-			// skipped, but the search can still land on any point with a tied time, so such lists
-			// may also leave out later points updated after rangeStart.
+			// skipped.
 			var searchTime = rangeStart.AddTicks(1);
 			var(foundIndex, startingIndex, withInIndexCount) = GetMatchingRangeByLastUpdated(points, searchTime);
 			return foundIndex ? points.GetRange(startingIndex, withInIndexCount) : new List<PRPointDataContract>();
@@ -58,7 +57,11 @@ namespace System.Collections.Generic
 			if (points.Any())
 			{
 				var thresholdIndex = points.BinarySearch(new PRPointDataContract() { LastUpdated = lastUpdated }, new LastUpdateComparer());
-				thresholdIndex = (thresholdIndex < 0) ? ~thresholdIndex : thresholdIndex;//If thresholdIndex is less than 0, would mean point not found, ComplementOf allows the threshold index return to be adjusted by ComplementOf to return after the last point in the list. Else, thresholdIndex is > 0 would mean the point was found, no change is needed.
+				thresholdIndex = (thresholdIndex < 0) ? ~thresholdIndex : thresholdIndex;//If thresholdIndex is less than 0, would mean point not found, ComplementOf allows the threshold index return to be adjusted by ComplementOf to return after the last point in the list. Else, thresholdIndex is > 0 would mean the point was found, at any one of the points that share its time.
+				while (thresholdIndex > 0 && points[thresholdIndex - 1].LastUpdated == lastUpdated)
+				{
+					thresholdIndex--;//Steps back to the first point with that time.
+				}
 				if (thresholdIndex < points.Count)
 				{
 					retData = (isMatchedTime: true, startAt: thresholdIndex, numberToSearch: points.Count - thresholdIndex);
