@@ -126,13 +126,13 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.Tests
 				new PRPointDataContract { Mne = "AO2", Value = "2", TimedOverride = 30, PriorityArray = priorityArray, ChangeBits = 17 },
 			}, "write108");
 
-			Assert.Equal(0, ReadInWebview(1008, 108, "AO1").TimedOverride);
-			Assert.Empty(ReadInWebview(1008, 108, "AO1").PriorityArray);
 			Assert.Equal(30, ReadInWebview(1008, 108, "AO2").TimedOverride);
 			Assert.Equal(priorityArray, ReadInWebview(1008, 108, "AO2").PriorityArray);
 			var cachedPoint = (PRPointDataContract)readLiveData.GetSinglePointFromNavGroup(1008, 108, "AO1");
 			Assert.Equal(0, cachedPoint.TimedOverride);
+			Assert.Empty(cachedPoint.PriorityArray);
 			cachedPoint = (PRPointDataContract)readLiveData.GetSinglePointFromNavGroup(1008, 108, "AO2");
+			Assert.Equal(30, cachedPoint.TimedOverride);
 			Assert.Equal(priorityArray, cachedPoint.PriorityArray);
 		}
 
