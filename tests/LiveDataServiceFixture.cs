@@ -17,21 +17,22 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.Tests
 	public class LiveDataServiceFixture : IDisposable
 	{
 		private readonly ServiceHost host;
-		private readonly NavigationGroupLiveDataServiceManager serviceManager;
+
+		public NavigationGroupLiveDataServiceManager ServiceManager { get; }
 
 		public LiveDataServiceFixture()
 		{
 			var managerFactory = new NavigationGroupLiveDataManagerFactory(
 				new SystemObjectRegistrar(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "registrations.txt")),
 				new ObjectSupportsValuesProvider("AI,AO,AV,BI,BO,BV,MI,MO,MV"));
-			this.serviceManager = new NavigationGroupLiveDataServiceManager(managerFactory);
-			this.host = new ServiceHost(serviceManager);
+			this.ServiceManager = new NavigationGroupLiveDataServiceManager(managerFactory);
+			this.host = new ServiceHost(ServiceManager);
 			this.host.Open();
 		}
 
 		public void Dispose()
 		{
-			serviceManager.Close();
+			ServiceManager.Close();
 			host.Close();
 		}
 	}

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using RCWebviewServiceLib;
+using Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection;
 using Reliable.BusinessDomains.NavigationGroupLiveData.DataConsumption;
 using Reliable.BusinessDomains.NavigationGroups.RenderingService;
 using Reliable.Communications.WCF.Contracts;
@@ -17,6 +18,7 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.Tests
 		private readonly RendererLiveDataProvider rendererLiveData;
 		private readonly ReadNavigationGroupLiveData readLiveData;
 		private readonly WriteNavigationGroupLiveData writeLiveData;
+		private readonly NavigationGroupLiveDataServiceManager serviceManager;
 
 		public LiveDataServiceTests(LiveDataServiceFixture fixture)
 		{
@@ -24,6 +26,7 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.Tests
 			this.rendererLiveData = new RendererLiveDataProvider(clientFactory);
 			this.readLiveData = new ReadNavigationGroupLiveData(clientFactory);
 			this.writeLiveData = new WriteNavigationGroupLiveData(clientFactory);
+			this.serviceManager = fixture.ServiceManager;
 		}
 
 		[Fact]
@@ -59,6 +62,9 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.Tests
 			writeLiveData.SetPoints(1003, 103, new[] { new PRPointDataContract { Mne = "AO1", Value = "50" } }, "write103");
 			Assert.Equal("50", ReadInWebview(1003, 103, "AO1").Value);
 			Assert.Equal("50", readLiveData.GetSinglePointFromNavGroup(1003, 103, "AO1").Value);
+			await rendererLiveData.Refresh(103);
+			var shownPoints = (await serviceManager.GetPointsForRendererByRange(103, RendererType.Graphic, DateTime.MinValue))[1003];
+			var shownPointsBeforeStatus = shownPoints.ToList();
 
 			var renderingService = new StringWriter();
 			var console = Console.Out;
@@ -73,6 +79,7 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.Tests
 				Console.SetOut(console);
 			}
 			Assert.Contains("1003 AO1 50", renderingService.ToString());
+			Assert.Equal(shownPointsBeforeStatus, shownPoints);
 			Assert.Empty(writeLiveData.SetPointsStatus(1003, 103, "write103"));
 		}
 

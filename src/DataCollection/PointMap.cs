@@ -60,7 +60,8 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
 
 		/// <summary>
 		/// Passing DateTime.MinValue returns every stored list whole; any other start returns only
-		/// points updated strictly after it. Systems with empty lists are left out of the result.
+		/// points updated strictly after it. Each list is a copy, taken under the stored list's lock.
+		/// Systems with empty lists are left out of the result.
 		/// </summary>
 		public IDictionary<int, IList<PRPointDataContract>> GetPointDataForRendererByRange(RendererType rendererIdentity, DateTime rangeStart)
 		{
@@ -71,15 +72,16 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
 				{
 					if (valueSet.Value?.Any() == true)
 					{
-						if (rangeStart != DateTime.MinValue)
+						lock (valueSet.Value)
 						{
-							ret[valueSet.Key] = valueSet.Value.GetRange(rangeStart);
-						}
-						else
-						{
-							// This hands out the stored list itself, not a copy, so later in-place
-							// replacements by UpdateValueForMnemonic show through to the caller.
-							ret[valueSet.Key] = valueSet.Value;
+							if (rangeStart != DateTime.MinValue)
+							{
+								ret[valueSet.Key] = valueSet.Value.GetRange(rangeStart);
+							}
+							else
+							{
+								ret[valueSet.Key] = valueSet.Value.ToList();
+							}
 						}
 					}
 				}
@@ -209,10 +211,13 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
 							{
 								if (rendererSortedValueList.TryGetValue(systemId, out var sortedListOfPoints))
 								{
-									foreach (var point in sortedListOfPoints)
+									lock (sortedListOfPoints)
 									{
-										if (!updatedData.ContainsKey(point.Mne))
-											updatedData[point.Mne] = point;
+										foreach (var point in sortedListOfPoints)
+										{
+											if (!updatedData.ContainsKey(point.Mne))
+												updatedData[point.Mne] = point;
+										}
 									}
 								}
 							}
@@ -250,7 +255,10 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
 			{
 				if (rendererDictionnary.TryGetValue(systemId, out var systemValuesList))
 				{
-					systemValuesList.UpdatePoint(updatedValues);
+					lock (systemValuesList)
+					{
+						systemValuesList.UpdatePoint(updatedValues);
+					}
 				}
 			}
 		}
