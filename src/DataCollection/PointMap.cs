@@ -23,6 +23,7 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
 		private readonly ConcurrentDictionary<int, ConcurrentDictionary<string, PRPointDataContract>> fullDisplayValueMap = new ConcurrentDictionary<int, ConcurrentDictionary<string, PRPointDataContract>>();
 		private readonly ConcurrentDictionary<RendererType, ConcurrentDictionary<int, List<PRPointDataContract>>> sortedDisplayValues = new ConcurrentDictionary<RendererType, ConcurrentDictionary<int, List<PRPointDataContract>>>();
 		private ConcurrentDictionary<RendererType, IReadOnlyDictionary<int, ISet<string>>> registrationMap = new ConcurrentDictionary<RendererType, IReadOnlyDictionary<int, ISet<string>>>();
+		private readonly object registrationLock = new object();
 
 		public PointMap(ISystemObjectRegistrar systemObjectRegistrar, IObjectSupportsValuesProvider objectSupportValuesProvider)
 		{
@@ -113,9 +114,7 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
 		public async Task RegisterLiveDataObjects(int groupId, CancellationToken token)
 		{
 			var newSystemRegistrations = await systemObjectRegistrar.GetSystemObjectsRegistrationMap(groupId, token);
-			// The lock is taken on the dictionary that is replaced inside it, so a later caller
-			// locks the new instance and the two calls do not exclude each other.
-			lock (registrationMap)
+			lock (registrationLock)
 			{
 				var registrationObservedSet = new ConcurrentDictionary<int, ISet<string>>();
 				registrationMap = new ConcurrentDictionary<RendererType, IReadOnlyDictionary<int, ISet<string>>>(newSystemRegistrations);
