@@ -7,8 +7,8 @@ using Reliable.Communications.WCF.Proxies.NavigationGroups;
 namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataConsumption
 {
 	/// <summary>
-	/// Each call opens its own client and closes it in finally, so no channel outlives a single
-	/// operation.
+	/// Each call opens its own client, closes it on success and aborts it on any failure, so no
+	/// channel outlives a single operation.
 	/// </summary>
 	public class RendererLiveDataProvider : IRendererLiveDataProvider
 	{
@@ -29,16 +29,11 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataConsumption
 			try
 			{
 				liveData.DeleteNavGroup(navGroupId);
+				liveData.Close();
 			}
 			catch (Exception)
 			{
 				liveData.Abort();
-			}
-			finally
-			{
-				// Close still runs after Abort in the catch. This is the same order in every
-				// method of this class.
-				liveData.Close();
 			}
 		}
 
@@ -48,7 +43,9 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataConsumption
 
 			try
 			{
-				return await liveData.GetPointsForRendererByRange(groupId, rendererIdentity, rangeStart);
+				var pointsForRenderer = await liveData.GetPointsForRendererByRange(groupId, rendererIdentity, rangeStart);
+				liveData.Close();
+				return pointsForRenderer;
 			}
 			catch (Exception e)
 			{
@@ -56,10 +53,6 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataConsumption
 				// Wraps any failure in ServiceAccessException with the renderer type in the
 				// message, keeping the original as the inner exception.
 				throw new ServiceAccessException($"{rendererIdentity}: Unable access live data at {nameof(GetPointsForRendererByRange)}", e);
-			}
-			finally
-			{
-				liveData.Close();
 			}
 		}
 
@@ -70,15 +63,12 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataConsumption
 			try
 			{
 				await liveData.RebuildLiveDataRegistration(groupId);
+				liveData.Close();
 			}
 			catch (Exception e)
 			{
 				liveData.Abort();
 				throw new ServiceAccessException($"Group {groupId}: Unable to rebuild live data registration at {nameof(RebuildLiveDataRegistration)}", e);
-			}
-			finally
-			{
-				liveData.Close();
 			}
 		}
 
@@ -89,15 +79,12 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataConsumption
 			try
 			{
 				await liveData.Refresh(groupId);
+				liveData.Close();
 			}
 			catch (Exception e)
 			{
 				liveData.Abort();
 				throw new ServiceAccessException($"Unable to refresh live data for group {groupId}", e);
-			}
-			finally
-			{
-				liveData.Close();
 			}
 		}
 
@@ -108,15 +95,12 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataConsumption
 			try
 			{
 				await liveData.RefreshSystem(systemId);
+				liveData.Close();
 			}
 			catch (Exception e)
 			{
 				liveData.Abort();
 				throw new ServiceAccessException($"Unable refresh live data for system {systemId}", e);
-			}
-			finally
-			{
-				liveData.Close();
 			}
 		}
 	}

@@ -10,7 +10,7 @@ using Reliable.Communications.WCF.Proxies.NavigationGroups;
 namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataConsumption
 {
 	/// <summary>
-	/// Unlike RendererLiveDataProvider, Close is called only on success, and a failed call gets
+	/// As in RendererLiveDataProvider, Close is called only on success, and a failed call gets
 	/// only Abort.
 	/// </summary>
 	public class WriteNavigationGroupLiveData : IWriteNavigationGroupLiveData
