@@ -123,13 +123,12 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
             foreach (var point in points)
             {
                 // Points whose mnemonic is not registered in this group are skipped silently.
-                var destinationPoint = pointMap.LookupValueForMnemonic(systemId, point.Mne) as PRPointDataContract;
+                var destinationPoint = pointMap.LookupValueForMnemonic(systemId, point.Mne);
                 if (destinationPoint is not null)
                 {
-                    PRPoint tempPoint = new PRPoint();
-                    tempPoint.Mne = point.Mne;
-                    tempPoint.ChangeBits = point.ChangeBits;
-                    var prcPoint = tempPoint;
+                    var prcPoint = new PRPoint();
+                    prcPoint.Mne = point.Mne;
+                    prcPoint.ChangeBits = point.ChangeBits;
 
                     prcPoint.Value = point.Value;
                     // The cached point is updated immediately, so renderers see the requested
@@ -149,14 +148,13 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
                     if ((point.ChangeBits & 16) != 0)
                     {
                         PriorityArray priorityArray = new PriorityArray();
-                        // This cast throws if the incoming PriorityArray is not a List<object>.
-                        var pointPriorityArray = (System.Collections.Generic.List<object>)point.PriorityArray;
+                        var pointPriorityArray = point.PriorityArray;
                         foreach (var val in pointPriorityArray)
                         {
                             priorityArray.Add(val);
                         }
                         prcPoint.PriorityArray = priorityArray;
-                        destinationPoint.PriorityArray = new System.Collections.Generic.List<object>(pointPriorityArray);
+                        destinationPoint.PriorityArray = new List<object>(pointPriorityArray);
                     }
                     setPoints.Add(prcPoint);
 
@@ -171,21 +169,20 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
 
         public IEnumerable<PRPointDataContract> SetPointsStatus(int systemId, string processId)
         {
-            var points = new System.Collections.Generic.List<PRPointDataContract>();
+            var points = new List<PRPointDataContract>();
             var pendingSetPoints = GetRCWebviewServiceInstance().SetPointsStatus(systemId, PointReportId, processId);
 
             // The service collection is indexed from 1.
             var pointsCount = pendingSetPoints.Count;
-            int savingPointsCount = 0;
+            int finishedPointsCount = 0;
             for (int i = 1; i <= pointsCount; i++)
             {
                 var pendingSetPoint = pendingSetPoints[i];
 
-                // The counter is misnamed. It counts points that are not in the saving state,
-                // meaning finished points.
+                // Points that are not in the saving state are finished.
                 if (pendingSetPoint.State != StateSaving)
                 {
-                    savingPointsCount++;
+                    finishedPointsCount++;
                 }
 
                 var pendingPoint = LivePointToServiceDataContract(pendingSetPoint);
@@ -194,7 +191,7 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
 
             // Only when every pending point has finished are the results broadcast, copied into
             // the map, and the status deleted. An empty status list also satisfies this check.
-            if (pointsCount == savingPointsCount)
+            if (pointsCount == finishedPointsCount)
             {
                 notifyNavGroupEvents.CachedSystemDataRefreshed(
                                                 new Dictionary<int, IList<PRPointDataContract>>
@@ -273,8 +270,7 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
                         // The request collection lists the mnemonics, and the service replaces it
                         // with the filled report.
                         GetRCWebviewServiceInstance().GetPointsReport(obj.Key, PointReportId, ref prPointCollection);
-                        var prPointCollectionCount = prPointCollection.Count;
-                        for (int i = 1; i <= prPointCollectionCount; i++)
+                        for (int i = 1; i <= prPointCollection.Count; i++)
                         {
                             var prPoint = prPointCollection[i];
                             // A cancelled load returns part-way, and the systems it has not
@@ -290,7 +286,7 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
                     await pointMap.UpdateDataForSystem(obj.Key, dataCollection);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 pointReportsBuilt = false;
                 pointMap.Clear();
@@ -320,8 +316,7 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
                         // again. For example, 10:00:00.0000000 becomes 10:00:00.0000001. MinValue
                         // is kept as it is, which requests everything.
                         PRPointCollection prPointCollection = GetRCWebviewServiceInstance().GetPointsReportByRange(obj.Key, PointReportId, lastUpdated == DateTime.MinValue ? DateTime.MinValue : lastUpdated.AddTicks(1));
-                        var prPointCollectionCount = prPointCollection.Count;
-                        for (int i = 1; i <= prPointCollectionCount; i++)
+                        for (int i = 1; i <= prPointCollection.Count; i++)
                         {
                             var prPoint = prPointCollection[i];
                             if (abort.IsCancellationRequested)
@@ -339,7 +334,7 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 pointReportsBuilt = false;
                 pointMap.Clear();
@@ -373,7 +368,7 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
 
                 pointReportsBuilt = true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 pointReportsBuilt = false;
             }
