@@ -48,8 +48,7 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
 			{
 				if (dv.TryGetValue(systemId, out var oldValues))
 				{
-					var lastUpdated = oldValues?.LastOrDefault()?.LastUpdated ?? null;
-					var lastUpdatedValue = (lastUpdated != null ? lastUpdated.GetValueOrDefault() : DateTime.MinValue);
+					var lastUpdatedValue = oldValues?.LastOrDefault()?.LastUpdated ?? DateTime.MinValue;
 					if (lastUpdatedValue > ret)
 					{
 						ret = lastUpdatedValue;
@@ -116,7 +115,7 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
 			var newSystemRegistrations = await systemObjectRegistrar.GetSystemObjectsRegistrationMap(groupId, token);
 			lock (registrationLock)
 			{
-				var registrationObservedSet = new ConcurrentDictionary<int, ISet<string>>();
+				var registeredObjects = new ConcurrentDictionary<int, ISet<string>>();
 				registrationMap = new ConcurrentDictionary<RendererType, IReadOnlyDictionary<int, ISet<string>>>(newSystemRegistrations);
 
 				foreach (var rendererRegistration in registrationMap.Values)
@@ -135,19 +134,19 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
 						}
 
 						var mnemonicsForDisplay = systemRegistration.Value.Where(mnemonic => objectSupportValuesProvider.ObjectSupportsValues(mnemonic)).ToHashSet();
-						if (registrationObservedSet.TryGetValue(systemRegistration.Key, out var surpList))
+						if (registeredObjects.TryGetValue(systemRegistration.Key, out var systemMnemonics))
 						{
-							surpList.UnionWith(mnemonicsForDisplay);
-							registrationObservedSet[systemRegistration.Key] = surpList;
+							systemMnemonics.UnionWith(mnemonicsForDisplay);
+							registeredObjects[systemRegistration.Key] = systemMnemonics;
 						}
 						else
 						{
-							registrationObservedSet[systemRegistration.Key] = mnemonicsForDisplay;
+							registeredObjects[systemRegistration.Key] = mnemonicsForDisplay;
 						}
 					}
 				}
 
-				AllRegisteredObjects = registrationObservedSet;
+				AllRegisteredObjects = registeredObjects;
 			}
 		}
 
