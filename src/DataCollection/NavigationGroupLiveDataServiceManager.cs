@@ -29,9 +29,9 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
         /// </summary>
         public void Close()
         {
-            foreach (INavigationGroupManager nd in navGroups.Values)
+            foreach (INavigationGroupManager manager in navGroups.Values)
             {
-                nd.Close();
+                manager.Close();
             }
         }
 
@@ -41,8 +41,8 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
         /// </summary>
         public void DeleteNavGroup(int navGroupId)
         {
-            if (navGroups.TryRemove(navGroupId, out INavigationGroupManager nd))
-                nd.Close();
+            if (navGroups.TryRemove(navGroupId, out INavigationGroupManager manager))
+                manager.Close();
         }
 
         public async Task<IDictionary<int, IList<PRPointDataContract>>> GetPointsForRendererByRange(int groupId,
@@ -67,9 +67,9 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
             }
 
             PRPointDataContract pdc = null;
-            if (navGroups.TryGetValue(navGroupId, out INavigationGroupManager newGroupManager))
+            if (navGroups.TryGetValue(navGroupId, out INavigationGroupManager manager))
             {
-                pdc = newGroupManager.GetSinglePointFromNavGroup(systemId, mnemonic);
+                pdc = manager.GetSinglePointFromNavGroup(systemId, mnemonic);
             }
             return pdc;
         }
@@ -93,7 +93,7 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
         {
             if (navGroups.TryGetValue(navGroupId, out INavigationGroupManager manager))
             {
-                await (manager.Refresh());
+                await manager.Refresh();
             }
         }
 
