@@ -1,5 +1,6 @@
 using RCWebviewServiceLib;
 using Reliable.Communications.WCF.Contracts;
+using System.Collections.Generic;
 
 namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
 {
@@ -34,17 +35,14 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
 
             // Assumes PriorityArray is never null, unlike Values below, which may be null.
             var priorityArray = liveData.PriorityArray;
-            var priorityArrayCount = priorityArray.Count;
-            pointData.PriorityArray = new System.Collections.Generic.List<object>(priorityArrayCount);
-            for (int j = 0; j < priorityArrayCount; j++)
+            pointData.PriorityArray = new List<object>(priorityArray.Count);
+            for (int j = 0; j < priorityArray.Count; j++)
             {
-                var item = priorityArray[j];
-                pointData.PriorityArray.Add(item);
+                pointData.PriorityArray.Add(priorityArray[j]);
             }
 
-            // Values is always a non-empty-safe list. A null service collection gives an empty
-            // list.
-            pointData.Values = new System.Collections.Generic.List<string>();
+            // Values is never null: a null service collection gives an empty list.
+            pointData.Values = new List<string>();
 
             var valuesCollection = liveData.Values;
             var valuesCount = valuesCollection?.Count ?? 0;
@@ -52,10 +50,8 @@ namespace Reliable.BusinessDomains.NavigationGroupLiveData.DataCollection
             // inclusive.
             for (int c = 1; c <= valuesCount; c++)
             {
-                var valueData = valuesCollection[c];
-
                 // Only the name of each value entry is kept.
-                pointData.Values.Add(valueData.Name);
+                pointData.Values.Add(valuesCollection[c].Name);
             }
 
             return pointData;
