@@ -16,8 +16,8 @@ namespace System.Collections.Generic
 			// Adding one tick makes the range exclusive: a point updated exactly at rangeStart is
 			// skipped.
 			var searchTime = rangeStart.AddTicks(1);
-			var(foundIndex, startingIndex, withInIndexCount) = GetMatchingRangeByLastUpdated(points, searchTime);
-			return foundIndex ? points.GetRange(startingIndex, withInIndexCount) : new List<PRPointDataContract>();
+			var (isMatchedTime, startAt, numberInRange) = GetMatchingRangeByLastUpdated(points, searchTime);
+			return isMatchedTime ? points.GetRange(startAt, numberInRange) : new List<PRPointDataContract>();
 		}
 
 		public static void SortByLastUpdated(this List<PRPointDataContract> points)
@@ -29,8 +29,8 @@ namespace System.Collections.Generic
 		{
 			// Only points whose LastUpdated is at or after the new value's time are scanned. If
 			// the stored copy is newer than nothing at or after that time, nothing changes.
-			var (foundIndex, searchStartingIndex, searchCount) = GetMatchingRangeByLastUpdated(points, updatedPoint.LastUpdated);
-			if (!foundIndex)
+			var (isMatchedTime, searchStartingIndex, _) = GetMatchingRangeByLastUpdated(points, updatedPoint.LastUpdated);
+			if (!isMatchedTime)
 			{
 				return;
 			}
